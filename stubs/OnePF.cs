@@ -56,11 +56,7 @@ namespace OnePF
 		static bool pays;
 
 		// only a test calls this: it makes the store take the player's money, or stop taking it
-		public static void payForTests(bool pay)
-		{
-			pays = pay;
-			owned.Clear();
-		}
+		public static void payForTests(bool pay) { pays = pay; }
 
 		// the stand-in sells each SKU under its own name in every store
 		public static void mapSku(string sku, string storeName, string storeSku) { }
