@@ -19,7 +19,7 @@ public static class Scenes
 	{
 		["gameSceneBtn"] = new Vector2(0.2f, 0.6f), ["coinSceneBtn"] = new Vector2(0.8f, 0.45f), ["carSceneBtn"] = new Vector2(0.8f, 0.3f),
 		["soundBtn"] = new Vector2(0, 0.75f), ["quitYesBtn"] = new Vector2(0.3f, 0.9f), ["quitNoBtn"] = new Vector2(0.7f, 0.9f),
-		["backBtn"] = new Vector2(0.2f, 0.1f), ["playBtn"] = new Vector2(1, 0), ["playerBtn"] = new Vector2(0, 0.7f),
+		["backBtn"] = new Vector2(0.2f, 0.12f), ["playBtn"] = new Vector2(1, 0), ["playerBtn"] = new Vector2(0, 0.7f),
 		["capBtn"] = new Vector2(0.85f, 0.7f), ["dressBtn"] = new Vector2(0.85f, 0.55f), ["sketBtn"] = new Vector2(0.85f, 0.4f),
 		["backButton"] = new Vector2(0, 0), ["buyButton"] = new Vector2(1, 0.2f), ["collectedCoins"] = new Vector2(1, 0.9f),
 		["coinPackButton"] = new Vector2(0.5f, 0.55f), ["leftButton"] = new Vector2(0, 0.55f), ["rightButton"] = new Vector2(1, 0.55f),
@@ -89,6 +89,54 @@ public static class Scenes
 	static void Game()
 	{
 		Begin();
+		GameController game = Add<GameController>("GameController");
+		game.gameObject.AddComponent<AudioSource>().name = "game music";
+		game.admob_interstial = game.gameObject.AddComponent<AdmobVNTIS_Interstitial>();
+		game.Skate = Box("Skate", new Vector3(1.2f, 0.5f, 2), true);
+		game.Skate.AddComponent<Rigidbody>();
+		game.Skate.AddComponent<skateController>().gameController = game;
+		game.largeColider = Box("largeColider", new Vector3(1.5f, 1.5f, 1.5f), false);
+		game.largeColider.AddComponent<manageTopCollider>();
+		game.followObject = new GameObject("followObject");
+		game.Skate.transform.position = game.largeColider.transform.position = game.followObject.transform.position = new Vector3(0, 0, 1.5f);
+		game.FarQuad = new GameObject("FarQuad");
+		game.mainCam = new GameObject("mainCam").AddComponent<Camera>();
+		game.mainCam.gameObject.AddComponent<FollowCar>().target = game.followObject.transform;
+		// the pieces lie in the order that createTrack moves them: 1, 2, 0, 1, ...
+		game.trackArray = new[] { 900f, 0f, 450f }.Select((z, i) =>
+		{
+			GameObject piece = new GameObject("track" + i);
+			piece.transform.position = new Vector3(0, 0, z);
+			return piece;
+		}).ToArray();
+		game.riderBoy = Rider("riderBoy");
+		game.riderGirl = Rider("riderGirl");
+		game.Coin = Host.Prefab(Box("Coin", new Vector3(1, 1, 1), true));
+		game.staticRoadObjArray = new[] { "CentreObs", "carblocker1", "ice_cream" }.Select(tag => Host.Prefab(Box(tag, new Vector3(2, 1, 2), false))).Append(game.Coin).ToArray();
+		game.staticRoadObjArray[2].AddComponent<AudioSource>().name = "ice-cream van";
+		Fill(game);
+	}
+
+	// an object tagged with its name, standing in a box
+	static GameObject Box(string name, Vector3 size, bool trigger)
+	{
+		GameObject go = new GameObject(name) { tag = name };
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = size;
+		box.center = new Vector3(0, size.y / 2, 0);
+		box.isTrigger = trigger;
+		return go;
+	}
+
+	static GameObject Rider(string name)
+	{
+		GameObject rider = Host.Prefab(new GameObject(name));
+		rider.AddComponent<riderController>();
+		Animator animator = rider.AddComponent<Animator>();
+		animator.idle = "ride";
+		animator.clips["jumpBool"] = "up_down";
+		animator.clips["gameOverBool"] = "game_over";
+		return rider;
 	}
 
 	static void Begin()

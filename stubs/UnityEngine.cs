@@ -260,7 +260,8 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		internal static System.Random source = new System.Random();
+		static System.Random source = new System.Random();
+		public static void InitState(int seed) { source = new System.Random(seed); }
 		public static int Range(int min, int max) { return source.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)source.NextDouble() * (max - min); }
 	}

@@ -15,7 +15,7 @@ public class GlobalController : MonoBehaviour {
 	public float xsSize;
 	public float xxsSize;
 	
-	public float currentSpeed;
+	public float currentSpeed = 20;
 	
 	public float moveHorizontal;
 	public float moveVertical;
