@@ -12,7 +12,7 @@ namespace OnePF
 		public const string STORE_GOOGLE = "com.google.play";
 	}
 
-	public enum OptionsVerifyMode { VERIFY_EVERYTHING, VERIFY_ONLY_KNOWN, VERIFY_SKUS }
+	public enum OptionsVerifyMode { VERIFY_EVERYTHING }
 
 	public class Options
 	{

@@ -291,7 +291,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode k) { return k == key; }
 	}
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
