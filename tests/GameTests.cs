@@ -17,6 +17,8 @@ public class GameTests
 		Scenes.Wait(seconds);
 	}
 
+	static string RiderClip() { return Host.scene.First(o => o.name == "riderBoy(Clone)").GetComponent<Animator>().GetCurrentAnimationClipState(0)[0].clip.name; }
+
 	static void RunUntilGameOver()
 	{
 		for (int i = 0; i < 3600 && !Play.Global.gameOverFlag; i++)
@@ -71,14 +73,13 @@ public class GameTests
 	public void SwipeUpJumpsAndSwipeDownDropsTheLargeCollider()
 	{
 		StartRun();
-		Animator rider = Host.scene.First(o => o.name == "riderBoy(Clone)").GetComponent<Animator>();
 		Scenes.Swipe(240, 300, 240, 500);
-		Assert.Equal("up_down", rider.GetCurrentAnimationClipState(0)[0].clip.name);
+		Assert.Equal("up_down", RiderClip());
 		Scenes.Wait(0.2f);
 		Assert.True(game.Skate.transform.position.y > 1.5f);
 		Assert.InRange(game.Skate.transform.eulerAngles.y, 10, 350);
 		Scenes.Wait(1);
-		Assert.Equal((0f, "ride"), (game.Skate.transform.position.y, rider.GetCurrentAnimationClipState(0)[0].clip.name));
+		Assert.Equal((0f, "ride"), (game.Skate.transform.position.y, RiderClip()));
 
 		Scenes.Swipe(240, 500, 240, 300);
 		Scenes.Wait(0.3f);
@@ -117,8 +118,7 @@ public class GameTests
 		game.largeColider.SetActive(true);
 		game.Skate.transform.position = van.transform.position;
 		RunUntilGameOver();
-		Animator rider = Host.scene.First(o => o.name == "riderBoy(Clone)").GetComponent<Animator>();
-		Assert.Equal((true, "game_over"), (van.audio.isPlaying, rider.GetCurrentAnimationClipState(0)[0].clip.name));
+		Assert.Equal((true, "game_over"), (van.audio.isPlaying, RiderClip()));
 		Assert.Equal((true, "Would you like to survive\nwith 5 coins?"), (Play.Shown("SaveMePanel"), game.saveMsgTxt.text));
 		float z = game.Skate.transform.position.z;
 		Scenes.Wait(1);
