@@ -41,7 +41,7 @@ public class skateController : MonoBehaviour {
 		if (!nearest || pos.z > nearest.transform.position.z)
 		{
 			gameController.removeRoadObject();
-			gameController.placeRoadRoadObject("gameScene");
+			gameController.placeRoadObject("gameScene");
 		}
 	}
 

@@ -62,7 +62,7 @@ public class GameController : MonoBehaviour {
 	private Vector3 roadObjectPosition;
 	
   	private float sketRotateXminVal = -4.5f;
-	private float sketRotatetXmaxVal = 4.5f;
+	private float sketRotateXmaxVal = 4.5f;
 	
 	float swipeDirection;
 	private Vector2 mouseStartPos;
@@ -71,7 +71,7 @@ public class GameController : MonoBehaviour {
 	private bool manageSwipe;
 	private bool showResultBool = false;
 	
-	public void placeRoadRoadObject(string sceneStr)
+	public void placeRoadObject(string sceneStr)
 	{
 		for(int i=0; i<2; i++)
 		{
@@ -241,7 +241,7 @@ public class GameController : MonoBehaviour {
 		
 		for(int i=0; i<2; i++)
 		{
-			placeRoadRoadObject("gameSceneStart");
+			placeRoadObject("gameSceneStart");
 		}
 		SaveMePanel.SetActive(false);
 	}
@@ -252,7 +252,7 @@ public class GameController : MonoBehaviour {
 		Invoke("activateLargeColider", 1f);
 	}
 	
-	void shoeResult()
+	void showResult()
 	{
 		globalController.coinNum = PlayerPrefs.GetInt("totalCollectedCoins");
 		gmOvrDistTxt.text = "Total Distance Covered : "+((globalController.totalLocalDistance-1.5f)/1000).ToString("F2")+" km\nHighest Dist : "+((globalController.totalCoveredDistance-1.5f)/1000).ToString("F2")+" km";
@@ -263,7 +263,7 @@ public class GameController : MonoBehaviour {
 	void goToHome()
 	{
 		Application.LoadLevel("homeScene");
-		interSteialAds();
+		interstitialAds();
 	}
 	
 	void Update () {
@@ -325,7 +325,7 @@ public class GameController : MonoBehaviour {
 				showResultBool = true;
 				SaveMePanel.SetActive(false);
 				gmOvrAlertBox.SetActive (true);
-				shoeResult();
+				showResult();
 			}else if(showResultBool && globalController.gameOverFlag)
 			{
 				goToHome();
@@ -352,7 +352,7 @@ public class GameController : MonoBehaviour {
 					if(swipeDirection > 0)
 					{
 						iTween.MoveTo(Skate, iTween.Hash("y", 2.25f, "z", Skate.transform.position.z + 2.5f, "time", 0.03f, "easetype", iTween.EaseType.easeInOutSine));   
-						if(Skate.transform.position.x < sketRotateXminVal || Skate.transform.position.x > sketRotatetXmaxVal)
+						if(Skate.transform.position.x < sketRotateXminVal || Skate.transform.position.x > sketRotateXmaxVal)
 						{
 							//Nothing
 						}else{
@@ -438,7 +438,7 @@ public class GameController : MonoBehaviour {
 	}
 	
 	//Interstitial Ads Starts//
-	public void interSteialAds()
+	public void interstitialAds()
 	{
 		if(admob_interstial && admob_interstial.isInterstitialLoaded())
 		{
