@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// for handling HomeSceneControllertexture and button clicks
+// for handling home scene texture and button clicks
 public class HomeSceneController : MonoBehaviour
 {
 	public Texture2D[] soundTextureArray;
