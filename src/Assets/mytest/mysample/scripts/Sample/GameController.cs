@@ -94,17 +94,17 @@ public class GameController : MonoBehaviour {
 				xPos = Random.Range(0.5f, 4.0f);
 			}
 			
-			if(staticObj.tag == ("CentreObs"))
+			if(staticObj.tag == "CentreObs")
 			{
 				xPos = 0.0f;
 			}
 			
-			if(staticObj.tag == ("carblocker1"))
+			if(staticObj.tag == "carblocker1")
 			{
 				staticObjRot = Quaternion.Euler(0, Random.Range(45f, 90f), 0);
-			}else if(staticObj.tag == ("ice_cream")){
+			}else if(staticObj.tag == "ice_cream"){
 				staticObjRot = Quaternion.Euler(0, 90, 0);
-			}else if(staticObj.tag == ("Coin")){
+			}else if(staticObj.tag == "Coin"){
 				if(globalController.initialZpos <= 500f)
 				{
 					coinMat.mainTexture = coinTextureArray[0];
